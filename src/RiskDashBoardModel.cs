@@ -335,15 +335,15 @@ namespace RiskSurvPlugin
 
 		/// <summary>
 		/// Runs on the UI thread at each tick and releases the lock taken by
-		/// AddUpdateRiskViewItems, so the grid applies all pending changes at once. With an empty
-		/// list the lock is left in place. Any exception from EndUpdate is discarded, so later
-		/// ticks still run.
+		/// AddUpdateRiskViewItems, so the grid applies all pending changes at once, deletions of
+		/// the last rows included. Any exception from EndUpdate is discarded, so later ticks still
+		/// run.
 		/// </summary>
 		void OnRiskStoreUpdate(object sender, EventArgs e)
 		{
 			try
 			{
-				if (RiskViewList.Count > 0 && RiskViewList.IsLockUpdate == true)
+				if (RiskViewList.IsLockUpdate == true)
 				{
 					RiskViewList.EndUpdate();
 				}

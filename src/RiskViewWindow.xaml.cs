@@ -87,7 +87,7 @@ namespace RiskSurvPlugin
                 if (mainwin == null)
                 {
                     mainwin = Window.GetWindow(this);
-                    mainwin.Closing += window_Closing;
+                    if (mainwin != null) mainwin.Closing += window_Closing;
                 }
             }
             catch (Exception )

@@ -98,16 +98,27 @@ namespace RiskSurvPlugin.Tests
             Assert.True(model.RiskViewList.IsLockUpdate);
             Assert.Empty(heard);
 
-            model.timerRiskUpdate.Start();
-            DispatcherFrame frame = new DispatcherFrame();
-            DispatcherTimer stop = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(1300) };
-            stop.Tick += (sender, e) => { stop.Stop(); frame.Continue = false; };
-            stop.Start();
-            Dispatcher.PushFrame(frame);
-            model.timerRiskUpdate.Stop();
+            Action tick = () =>
+            {
+                model.timerRiskUpdate.Start();
+                DispatcherFrame frame = new DispatcherFrame();
+                DispatcherTimer stop = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(1300) };
+                stop.Tick += (sender, e) => { stop.Stop(); frame.Continue = false; };
+                stop.Start();
+                Dispatcher.PushFrame(frame);
+                model.timerRiskUpdate.Stop();
+            };
+            tick();
 
             Assert.False(model.RiskViewList.IsLockUpdate);
             Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(heard));
+
+            model.AddUpdateRiskViewItems(new RedGetParamInput { EntityId = "ACC:C1", Level = "L1", IsDeleteSurveillance = true });
+            model.AddUpdateRiskViewItems(new RedGetParamInput { EntityId = "ACC:C2", Level = "L1", IsDeleteSurveillance = true });
+            tick();
+
+            Assert.False(model.RiskViewList.IsLockUpdate);
+            Assert.Equal(2, heard.Count);
         }
 
         [Fact]
