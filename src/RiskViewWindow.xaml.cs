@@ -18,7 +18,7 @@ namespace RiskSurvPlugin
 {
     public partial class RiskViewWindow : UFT_DockWindow
     {
-        #region SECTION 0 - GLOBAL_VARIABLES
+        #region FIELDS
         private RiskDashBoardModel ViewRisk;
         private Window mainwin;
 		#endregion
