@@ -471,25 +471,25 @@ namespace RiskSurvPlugin
                 // message must therefore pass through here only once, because a second pass would
                 // divide by 100 again (5000 becomes 50, then 0.5).
                 if (redparam.Margins.ShouldSerializeMrEqtUsed() == true)
-                    redparam.Margins.MrEqtUsed = Math.Round((Double)redparam.Margins.MrEqtUsed / 100, 2);
+                    redparam.Margins.MrEqtUsed = Math.Round(redparam.Margins.MrEqtUsed / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrDerUsed() == true)
-                    redparam.Margins.MrDerUsed = Math.Round((Double)redparam.Margins.MrDerUsed / 100, 2);
+                    redparam.Margins.MrDerUsed = Math.Round(redparam.Margins.MrDerUsed / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrFxUsed() == true)
-                    redparam.Margins.MrFxUsed = Math.Round((Double)redparam.Margins.MrFxUsed / 100, 2);
+                    redparam.Margins.MrFxUsed = Math.Round(redparam.Margins.MrFxUsed / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrComUsed() == true)
-                    redparam.Margins.MrComUsed = Math.Round((Double)redparam.Margins.MrComUsed / 100, 2);
+                    redparam.Margins.MrComUsed = Math.Round(redparam.Margins.MrComUsed / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrSellCredit() == true)
-                    redparam.Margins.MrSellCredit = Math.Round((Double)redparam.Margins.MrSellCredit / 100, 2);
+                    redparam.Margins.MrSellCredit = Math.Round(redparam.Margins.MrSellCredit / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrT1SellCredit() == true)
-                    redparam.Margins.MrT1SellCredit = Math.Round((Double)redparam.Margins.MrT1SellCredit / 100, 2);
+                    redparam.Margins.MrT1SellCredit = Math.Round(redparam.Margins.MrT1SellCredit / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrEqtAlloc() == true)
-                    redparam.Margins.MrEqtAlloc = Math.Round((Double)redparam.Margins.MrEqtAlloc / 100, 2);
+                    redparam.Margins.MrEqtAlloc = Math.Round(redparam.Margins.MrEqtAlloc / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrDerAlloc() == true)
-                    redparam.Margins.MrDerAlloc = Math.Round((Double)redparam.Margins.MrDerAlloc / 100, 2);
+                    redparam.Margins.MrDerAlloc = Math.Round(redparam.Margins.MrDerAlloc / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrFxAlloc() == true)
-                    redparam.Margins.MrFxAlloc = Math.Round((Double)redparam.Margins.MrFxAlloc / 100, 2);
+                    redparam.Margins.MrFxAlloc = Math.Round(redparam.Margins.MrFxAlloc / 100, 2);
                 if (redparam.Margins.ShouldSerializeMrComAlloc() == true)
-                    redparam.Margins.MrComAlloc = Math.Round((Double)redparam.Margins.MrComAlloc / 100, 2);
+                    redparam.Margins.MrComAlloc = Math.Round(redparam.Margins.MrComAlloc / 100, 2);
             }
         }
 
@@ -574,16 +574,16 @@ namespace RiskSurvPlugin
 
 					// Same in-place conversion as in AddRiskItem, but without presence checks, so
 					// each message must again pass through only once.
-					redparam.Margins.MrEqtUsed = Math.Round((Double)redparam.Margins.MrEqtUsed / 100, 2);
-					redparam.Margins.MrDerUsed = Math.Round((Double)redparam.Margins.MrDerUsed / 100, 2);
-					redparam.Margins.MrFxUsed = Math.Round((Double)redparam.Margins.MrFxUsed / 100, 2);
-					redparam.Margins.MrComUsed = Math.Round((Double)redparam.Margins.MrComUsed / 100, 2);
-					redparam.Margins.MrSellCredit = Math.Round((Double)redparam.Margins.MrSellCredit / 100, 2);
-					redparam.Margins.MrT1SellCredit = Math.Round((Double)redparam.Margins.MrT1SellCredit / 100, 2);
-					redparam.Margins.MrEqtAlloc = Math.Round((Double)redparam.Margins.MrEqtAlloc / 100, 2);
-					redparam.Margins.MrDerAlloc = Math.Round((Double)redparam.Margins.MrDerAlloc / 100, 2);
-					redparam.Margins.MrFxAlloc = Math.Round((Double)redparam.Margins.MrFxAlloc / 100, 2);
-					redparam.Margins.MrComAlloc = Math.Round((Double)redparam.Margins.MrComAlloc / 100, 2);
+					redparam.Margins.MrEqtUsed = Math.Round(redparam.Margins.MrEqtUsed / 100, 2);
+					redparam.Margins.MrDerUsed = Math.Round(redparam.Margins.MrDerUsed / 100, 2);
+					redparam.Margins.MrFxUsed = Math.Round(redparam.Margins.MrFxUsed / 100, 2);
+					redparam.Margins.MrComUsed = Math.Round(redparam.Margins.MrComUsed / 100, 2);
+					redparam.Margins.MrSellCredit = Math.Round(redparam.Margins.MrSellCredit / 100, 2);
+					redparam.Margins.MrT1SellCredit = Math.Round(redparam.Margins.MrT1SellCredit / 100, 2);
+					redparam.Margins.MrEqtAlloc = Math.Round(redparam.Margins.MrEqtAlloc / 100, 2);
+					redparam.Margins.MrDerAlloc = Math.Round(redparam.Margins.MrDerAlloc / 100, 2);
+					redparam.Margins.MrFxAlloc = Math.Round(redparam.Margins.MrFxAlloc / 100, 2);
+					redparam.Margins.MrComAlloc = Math.Round(redparam.Margins.MrComAlloc / 100, 2);
 				}
 			}
 		}
